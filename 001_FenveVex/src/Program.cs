@@ -62,6 +62,9 @@ namespace FenveVex {
             // コピー先のディレクトリがなければ作成する
             if (destinationDir.Exists == false) {
                 destinationDir.Create();
+                // Under Mono the info keeps the state read before Create, and setting the attributes
+                // would not find the new directory.
+                destinationDir.Refresh();
                 // Attributes are applied only when the directory is created here.
                 destinationDir.Attributes = sourceDir.Attributes;
             }

@@ -86,4 +86,84 @@ namespace AdviceManagement.Mapping
             Property(p => p.Key).IsRequired();
         }
     }
+
+    public class AdviceMap : EntityTypeConfiguration<Advice>
+    {
+        public AdviceMap()
+        {
+            ToTable("advice_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.Number).IsRequired();
+            Property(p => p.Count).IsRequired();
+            Property(p => p.Value).IsRequired();
+            Property(p => p.Message).IsRequired();
+            Property(p => p.AppName).IsRequired();
+            Property(p => p.AppPath).IsRequired();
+            Property(p => p.Shortcut).IsRequired();
+            Property(p => p.ParentNumber).IsRequired();
+            Property(p => p.Action).IsRequired();
+            Property(p => p.OperationTime).IsRequired();
+        }
+    }
+
+    public class AdviceRecommendationMap : EntityTypeConfiguration<AdviceRecommendation>
+    {
+        public AdviceRecommendationMap()
+        {
+            ToTable("advice_recommendation_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.AdviceNumber).IsRequired();
+            Property(p => p.RecommendationDate).IsRequired();
+        }
+    }
+
+    public class AdvicePraiseMap : EntityTypeConfiguration<AdvicePraise>
+    {
+        public AdvicePraiseMap()
+        {
+            ToTable("advice_praise_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.PraiseNumber).IsRequired();
+            Property(p => p.PraiseDate).IsRequired();
+            Property(p => p.PraiseContents).IsRequired();
+        }
+    }
+
+    public class RecOperationMap : EntityTypeConfiguration<RecOperation>
+    {
+        public RecOperationMap()
+        {
+            ToTable("operation_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.Action).IsRequired();
+            Property(p => p.AppName).IsRequired();
+            Property(p => p.Message).IsRequired();
+            Property(p => p.CreatedDate).IsRequired();
+        }
+    }
+
+    public class RecOperationActionMap : EntityTypeConfiguration<RecOperationAction>
+    {
+        public RecOperationActionMap()
+        {
+            ToTable("operation_action_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.ActionTime).IsRequired();
+            Property(p => p.ActionNumber).IsRequired();
+            Property(p => p.AdviceNumber).IsRequired();
+        }
+    }
+
+    public class TopMap : EntityTypeConfiguration<Top>
+    {
+        public TopMap()
+        {
+            ToTable("top_tbl");
+            Property(p => p.ID).IsRequired().HasDatabaseGeneratedOption(DatabaseGeneratedOption.Identity);
+            Property(p => p.Date).IsRequired();
+            Property(p => p.ImpOperationTime).IsRequired();
+            Property(p => p.OperationTime).IsRequired();
+            Property(p => p.Sent).IsRequired();
+        }
+    }
 }
