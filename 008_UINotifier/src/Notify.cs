@@ -232,17 +232,16 @@ namespace UINotifier
         }
 
         /// <summary>
-        /// The action is recorded before shutdown is requested; the result of the call is
-        /// discarded.
+        /// The action is recorded before shutdown is requested.
         /// </summary>
         private void ExitBelrorix(object sender, EventArgs e)
         {
-            _ = _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 91 });
+            _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 91 });
             Application.Current.Shutdown();
         }
         private void ReStartBelrorix(object sender, EventArgs e)
         {
-            _ = _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 90 });
+            _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 90 });
             try
             {
                 // Passes this process id to LanroVio.exe after "/literaup". If Process.Start
@@ -256,19 +255,19 @@ namespace UINotifier
         }
         private void NotificationOffTime1Clear(object sender, EventArgs e)
         {
-            _ = _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 80 });
+            _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 80 });
             // A null NotificationOffTime means notifications are not paused.
             _appSetting.Settings.NotificationOffTime = null;
         }
         private void NotificationOffTime1Hour(object sender, EventArgs e)
         {
-            _ = _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 81 });
+            _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 81 });
             // The pause ends one hour after the click, in local time, e.g. 14:20 becomes 15:20.
             _appSetting.Settings.NotificationOffTime = DateTime.Now.AddHours(1);
         }
         private void NotificationOffTime3Hour(object sender, EventArgs e)
         {
-            _ = _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 82 });
+            _dataAccess.AddToRecOperationAction(new RecOperationAction() { ActionNumber = 82 });
             _appSetting.Settings.NotificationOffTime = DateTime.Now.AddHours(3);
         }
 

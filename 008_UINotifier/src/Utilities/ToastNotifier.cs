@@ -8,10 +8,6 @@ using ToastNotifications.Core;
 using ToastNotifications.Lifetime;
 using ToastNotifications.Lifetime.Clear;
 using ToastNotifications.Messages;
-using ToastNotifications.Messages.Error;
-using ToastNotifications.Messages.Information;
-using ToastNotifications.Messages.Success;
-using ToastNotifications.Messages.Warning;
 using ToastNotifications.Position;
 using UINotifier.Interfaces;
 using UINotifier.Models;
@@ -222,7 +218,7 @@ namespace UINotifier.Utilities
         {
             // Free-licence users get the reduced layout for every mode except Update, which keeps
             // its own form.
-            if (_auth.AppAuthMode == SyleLio.AppAuthentication.AuthMode.FREE && mode != NotificationViewModel.NotificationMode.Update)
+            if (_auth.AppAuthMode == SyleLio.AppAuthentication.AuthMode.Free && mode != NotificationViewModel.NotificationMode.Update)
                 mode = NotificationViewModel.NotificationMode.AuthModeFree;
             MessageOptions myOptions = new MessageOptions()
             {

@@ -10,8 +10,6 @@ using AdviceManagement.Models;
 using ObnoVan;
 using SyleLio;
 using SyleLio.Interface;
-using BelrorixVoice;
-using MaterialDesignThemes.Wpf.Converters;
 using ToastNotifications;
 using ToastNotifications.Core;
 using ToastNotifications.Lifetime;
@@ -23,7 +21,6 @@ using UINotifier.Models;
 using UINotifier.Views;
 using XMLConfig;
 using XMLConfig.Model;
-using static AdviceManagement.Helpers.CommonHelper;
 
 namespace UINotifier.ViewModels
 {

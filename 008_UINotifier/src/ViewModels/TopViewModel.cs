@@ -2,7 +2,6 @@ using AdviceManagement.Helpers;
 using AdviceManagement.Interfaces;
 using AdviceManagement.Models;
 using LiveCharts;
-using LiveCharts.Helpers;
 using LiveCharts.Wpf;
 using Logger;
 using Logger.Interface;

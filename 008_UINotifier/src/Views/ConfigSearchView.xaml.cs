@@ -17,9 +17,9 @@ namespace UINotifier.Views
         public ConfigSearchView()
         {
             InitializeComponent();
-            // In read-only mode the whole search grid is disabled and blurred with radius 10, so
+            // In free mode, after the trial, the whole search grid is disabled and blurred with radius 10, so
             // it stays visible but takes no input.
-            if (_auth.AppAuthMode == AppAuthentication.AuthMode.READ_ONLY_MODE)
+            if (_auth.AppAuthMode == AppAuthentication.AuthMode.Free)
             {
                 GridConfigSearch.IsEnabled = false;
                 var myBlurEffect = new BlurEffect

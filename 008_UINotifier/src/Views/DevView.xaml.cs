@@ -163,8 +163,8 @@ namespace UINotifier.Views
                     CreatedDate = DateTime.Now
                 };
                 logStatus = 5;
-                // The same tip is written to three stores; all results are discarded.
-                _ = _dataAccess.AddToRecOperation(operation);
+                // The same tip is written to three stores.
+                _dataAccess.AddToRecOperation(operation);
                 logStatus = 6;
                 //通知表にも保存
                 Advice tempAdvice = new Advice()
@@ -182,7 +182,7 @@ namespace UINotifier.Views
                     ,
                 };
                 logStatus = 7;
-                _ = _dataAccess.AddToAdvice(tempAdvice);
+                _dataAccess.AddToAdvice(tempAdvice);
 
                 logStatus = 8;
                 LitAdvice templitAdvice = new LitAdvice()
@@ -201,7 +201,7 @@ namespace UINotifier.Views
                     OperationTime = time,
                 };
                 logStatus = 9;
-                _ = _dataAccess.AddToRecAdvice(templitAdvice);
+                _dataAccess.AddToRecAdvice(templitAdvice);
                 logStatus = 10;
             }
             catch (Exception ex)

@@ -21,9 +21,9 @@ namespace UINotifier.Views
         {
             InitializeComponent();
 
-            // In single-user mode the grid stays visible but is disabled and blurred. The mode is
+            // In free mode, after the trial, the grid stays visible but is disabled and blurred. The mode is
             // read once, at construction, so a later mode change does not update this view.
-            if (_auth.AppAuthMode == AppAuthentication.AuthMode.SingleUserMode)
+            if (_auth.AppAuthMode == AppAuthentication.AuthMode.Free)
             {
                 // UI制御
                 GridRecentAdvice.IsEnabled = false;

@@ -16,9 +16,9 @@ namespace UINotifier.Views
         {
             InitializeComponent();
 
-            // Single-user mode disables and blurs the whole report grid once, at construction, so
+            // Free mode, after the trial, disables and blurs the whole report grid once, at construction, so
             // the period tabs and sort buttons cannot be used.
-            if (_auth.AppAuthMode == AppAuthentication.AuthMode.SingleUserMode)
+            if (_auth.AppAuthMode == AppAuthentication.AuthMode.Free)
             {
                 // UI制御
                 GridReport.IsEnabled = false;
