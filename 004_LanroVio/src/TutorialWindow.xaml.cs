@@ -1,4 +1,4 @@
-using LanroVio.Helper;
+using UINotifier.Helper;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -16,6 +16,8 @@ namespace LanroVio
         private int ImageNo = 0;
         private int MaxImageNo = 0; 
         private List<Uri> UriList; 
+        // A storyboard named in the window's resources gets no field of its own.
+        private Storyboard FormFadeOut => (Storyboard)FindResource("FormFadeOut");
         public TutorialWindow()
         {
             InitializeComponent();

@@ -2,12 +2,12 @@ using System;
 
 namespace UINotifier.Helper
 {
-    class WindowHelper
+    public class WindowHelper
     {
         /// <summary>
         /// Returns the horizontal logical DPI of the screen, or 96 if any native call throws.
         /// </summary>
-        internal static int GetScreenDpiX()
+        public static int GetScreenDpiX()
         {
             // 96 is the standard 100% scaling DPI, used as the fallback.
             var dpiX = 96;
