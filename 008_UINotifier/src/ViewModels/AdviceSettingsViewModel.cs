@@ -18,6 +18,7 @@ using ToastNotifications.Position;
 using UINotifier.Helper;
 using UINotifier.Interfaces;
 using UINotifier.Models;
+using UINotifier.Utilities;
 using UINotifier.Views;
 using XMLConfig;
 using XMLConfig.Model;
@@ -504,6 +505,33 @@ namespace UINotifier.ViewModels
                     {
                         _isCheckedCornerPositionTopRight = true;
                     }
+
+                    // The days that CreateTopTable froze into top_tbl are reported once each; a row
+                    // is marked sent when its upload succeeds.
+                    _recOperations = _dataAccess.SelectRecOperations();
+                    var tops = _dataAccess.SelectTops();
+                    foreach (var top in tops.Where(t => t.Sent == 0))
+                    {
+                        GetUsedShortcutCount(top.Date);
+                        var report = new JsonUtils.JsonS3Data
+                        {
+                            user = _config.XMLConfigs.UserSettings[0].ComputerId,
+                            report_date = top.Date.ToString("yyyy-MM-dd"),
+                            imp_time = top.ImpOperationTime,
+                            time = top.OperationTime,
+                            app_version = AppVersion,
+                            dic_version = DicVersion,
+                            learned_shortcut = GetLearnedShortcut(top.Date),
+                            used_shortcut_count = _usedShortcutCount,
+                            operation_count = _operationCount,
+                            hide_advice = GetHideAdvice()
+                        };
+                        if (JsonUtils.S3Upload(report))
+                        {
+                            top.Sent = 1;
+                        }
+                    }
+                    _dataAccess.UpdateTops(tops);
                 }
             }
 
