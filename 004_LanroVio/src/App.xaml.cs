@@ -1,9 +1,9 @@
-using System.Configuration;
 using System.Linq;
 using System.Windows;
 using BelrorixVoice;
 using SyleLio;
 using UINotifier;
+using UINotifier.Models;
 using UINotifier.ViewModels;
 using XMLConfig;
 
@@ -30,17 +30,18 @@ namespace LanroVio
                 return;
             }
 
-            // The MainViewModel loads the Constants; the window must be MainWindow before Notify
-            // or ToastNotifier is first used.
-            var window = new MainWindow { DataContext = new MainViewModel() };
+            // The MainViewModel loads the Constants, which the window's buttons show; the window
+            // must be MainWindow before Notify or ToastNotifier is first used.
+            var viewModel = new MainViewModel();
+            var window = new MainWindow { DataContext = viewModel };
             MainWindow = window;
 
-            XMLParser.GetInstance.OpenXMLConfig(ConfigurationManager.AppSettings["ConfigXML"]);
+            XMLParser.GetInstance.OpenXMLConfig(Constants.ConfigXML);
             AppAuthentication.GetInstance.AuthenticationWeb();
             Notify.GetInstance.DisplayTrayIcon(window);
 
             var userConfig = UserXMLParser.GetInstance;
-            userConfig.OpenXMLConfig(ConfigurationManager.AppSettings["UserConfigXML"]);
+            userConfig.OpenXMLConfig(Constants.UserConfigXML);
             if (!(userConfig.XMLConfigs.UserSettings.Any() && userConfig.XMLConfigs.UserSettings[0].TutorialAnimation == "True"))
             {
                 new TutorialWindow().Show();
