@@ -39,6 +39,7 @@ namespace LanroVio
             XMLParser.GetInstance.OpenXMLConfig(Constants.ConfigXML);
             AppAuthentication.GetInstance.AuthenticationWeb();
             Notify.GetInstance.DisplayTrayIcon(window);
+            Exit += (s, args) => Notify.GetInstance.DisposeIcon();
 
             var userConfig = UserXMLParser.GetInstance;
             userConfig.OpenXMLConfig(Constants.UserConfigXML);

@@ -66,8 +66,8 @@ namespace BelrorixVoice
         /// </summary>
         private BelrorixVoiceMain()
         {
-            // Returns before the engine exists; IsInitEngine stays false until the background task
-            // finishes, and StartOrStop does nothing until then.
+            // Returns before the engine exists; the background task starts recognition once the
+            // engine is ready.
             this.initSpeechEngine();
         }
 
@@ -102,6 +102,7 @@ namespace BelrorixVoice
                     this._engine.SetInputToDefaultAudioDevice();
 
                     this.IsInitEngine = true;
+                    this.StartOrStop();
                 }
                 catch (Exception exc)
                 {

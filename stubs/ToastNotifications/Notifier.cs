@@ -31,25 +31,34 @@ namespace ToastNotifications
     /// <summary>
     /// Shows each message as a borderless window at the configured corner and closes it when its
     /// lifetime ends, when more than the maximum count are open (oldest first), on ClearMessages
-    /// or on Dispose. All window work runs on the configured Dispatcher.
+    /// or on Dispose. The configuration action runs once, when the first message is shown; all
+    /// window work runs on the configured Dispatcher.
     /// </summary>
     public class Notifier : IDisposable
     {
         private readonly NotifierConfiguration _configuration = new NotifierConfiguration();
         private readonly List<OpenMessage> _openMessages = new List<OpenMessage>(); // oldest first
+        private Action<NotifierConfiguration> _configureAction;
 
         public Notifier(Action<NotifierConfiguration> configureAction)
         {
-            configureAction(_configuration);
+            _configureAction = configureAction;
         }
 
         public void Notify(Func<INotification> createNotification)
         {
+            if (_configureAction != null)
+            {
+                _configureAction(_configuration);
+                _configureAction = null;
+            }
             _configuration.Dispatcher.Invoke(() => Show(createNotification()));
         }
 
         public void ClearMessages(IClearStrategy clearStrategy)
         {
+            // Nothing has been shown while the configuration has not run.
+            if (_configureAction != null) return;
             _configuration.Dispatcher.Invoke(() =>
             {
                 var chosen = clearStrategy.Choose(_openMessages.Select(m => m.Notification).ToList()).ToList();
