@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Media;
+using AdviceManagement.Helpers;
+using AdviceManagement.Models;
 using UINotifier.Helper;
 using UINotifier.Models;
 using UINotifier.Views;
@@ -53,30 +55,40 @@ namespace UINotifier.ViewModels
         }
 
         /// <summary>
-        /// Shows the view of the tab with a new view model; tabs without a view change nothing.
+        /// Shows the view of the tab with a new view model; tabs without a view change nothing. A
+        /// menu click on a tab with a menu-click memo (30–39) is recorded in the action log.
         /// </summary>
         public void SelectTab(Tabs tab, bool isMenuClick)
         {
+            var actionNumber = 0;
             switch (tab)
             {
                 case Tabs.BtnRecAdvice:
                     CurrentView = new RecentAdviceView { DataContext = new RecentAdviceViewModel() };
+                    actionNumber = 31;
                     break;
                 case Tabs.BtnTop:
                     CurrentView = new TopView { DataContext = new TopViewModel() };
                     break;
                 case Tabs.BtnReport:
                     CurrentView = new ReportView { DataContext = new ReportViewModel() };
+                    actionNumber = 30;
                     break;
                 case Tabs.BtnAdSettings:
                     CurrentView = new AdviceSettingsView { DataContext = new AdviceSettingsViewModel() };
+                    actionNumber = 35;
                     break;
                 case Tabs.BtnConfigSearch:
                     CurrentView = new ConfigSearchView { DataContext = new ConfigSearchViewModel() };
+                    actionNumber = 33;
                     break;
                 case Tabs.BtnDev:
                     CurrentView = new DevView { DataContext = new DevViewModel() };
                     break;
+            }
+            if (isMenuClick && actionNumber != 0)
+            {
+                DataAccessLayer.Instance.AddToRecOperationAction(new RecOperationAction { ActionNumber = actionNumber });
             }
         }
     }
