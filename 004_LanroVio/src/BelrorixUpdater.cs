@@ -766,7 +766,7 @@ namespace LanroVio
             {
                 try
                 {
-                    filePath = file.Replace(DLPath + "\\", "");
+                    filePath = file.Substring(DLPath.Length + 1);
                     var ext = Path.GetExtension(filePath);
                     if (File.Exists(filePath))
                     {
@@ -778,7 +778,7 @@ namespace LanroVio
                 }
                 catch (Exception exc)
                 {
-                    bRes = true;
+                    bRes = false;
                     _logger.AddToDebugLogFile("MoveFiles Exception: " + exc.Message + " -> " + exc.StackTrace);
                 }
             }

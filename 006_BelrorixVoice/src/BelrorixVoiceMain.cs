@@ -108,6 +108,7 @@ namespace BelrorixVoice
                 {
                     this.IsAudioDeviceError = true;
                     this._engine?.RecognizeAsyncCancel();
+                    this._engine?.Dispose();
                     // Clearing the engine means SetInputToDefaultAudioDevice and StartOrStop both
                     // return early through the IsInitEngine check.
                     this._engine = null;
@@ -316,9 +317,14 @@ namespace BelrorixVoice
                     {
                         // Recognition is cancelled before the input is switched, then restarted
                         // afterwards, so the change is applied without stopping voice control.
+                        // The cancel is asynchronous; RecognizeCompleted tells when it has ended.
+                        var stopped = new TaskCompletionSource<bool>();
+                        EventHandler<RecognizeCompletedEventArgs> onStopped = (s, e) => stopped.TrySetResult(true);
+                        this._engine.RecognizeCompleted += onStopped;
                         this._engine.RecognizeAsyncCancel();
                         //非同期待ち参考 https://docs.microsoft.com/ja-jp/dotnet/standard/async-in-depth#task-based-asynchronous-pattern-overview
-                        await Task.Delay(1);
+                        await stopped.Task;
+                        this._engine.RecognizeCompleted -= onStopped;
                     }
 
                     this._engine.SetInputToDefaultAudioDevice();

@@ -184,12 +184,12 @@ namespace UINotifier
         }
 
         /// <summary>
-        /// The counter is raised on the caller's thread, while the icon change is run synchronously
-        /// on the WPF UI thread. The lambda reads _notifCtr when it runs there.
+        /// The counter is raised atomically on the caller's thread, while the icon change is run
+        /// synchronously on the WPF UI thread. The lambda reads _notifCtr when it runs there.
         /// </summary>
         public void IncrementNotif()
         {
-            _notifCtr += 1;
+            System.Threading.Interlocked.Increment(ref _notifCtr);
             //通知件数に応じてアイコンを変更する
             System.Windows.Application.Current.Dispatcher.Invoke(
                 new System.Action(() => { ChangeIcon(_notifCtr); }));

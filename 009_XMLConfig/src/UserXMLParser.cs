@@ -85,10 +85,10 @@ namespace XMLConfig
             try
             {
                 var serializer = new XmlSerializer(typeof(XMLDoc));
-                // If any step below throws, the reader is left open until it is collected.
-                StreamReader reader = File.OpenText(xml);
-                config = (XMLDoc)serializer.Deserialize(reader);
-                reader.Close();
+                using (StreamReader reader = File.OpenText(xml))
+                {
+                    config = (XMLDoc)serializer.Deserialize(reader);
+                }
             }
             catch (Exception)
             {

@@ -91,13 +91,16 @@ namespace XMLConfig
             try
             {
                 var serializer = new XmlSerializer(typeof(XMLDoc));
-                // On failure the reader is not closed, and an empty XMLDoc with null lists is
-                // returned.
+                // On failure an empty XMLDoc with null lists is returned; the reader is closed
+                // either way.
                 config = (XMLDoc)serializer.Deserialize(reader);
-                reader.Close();
             }
             catch(Exception)
             {
+            }
+            finally
+            {
+                reader.Close();
             }
             return config;
         }

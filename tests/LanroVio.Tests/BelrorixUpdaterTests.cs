@@ -73,8 +73,22 @@ namespace LanroVio.Tests
             Assert.True((bool)InFolder(folder, "Execute"));
 
             Assert.Equal(package, File.ReadAllBytes(Path.Combine(folder, "Update", "package.zip")));
+            Assert.Equal("new version", File.ReadAllText(Path.Combine(folder, "readme.txt")));
+            Assert.False(Directory.Exists(Path.Combine(folder, "Update", "DL-1")));
             FenveVexTests.WaitFor(Path.Combine(folder, "started.txt"));
             Assert.Equal(folder + "|/literaup " + Process.GetCurrentProcess().Id, File.ReadAllText(Path.Combine(folder, "started.txt")));
+        }
+
+        [Fact]
+        public void FileThatCannotBeMovedFailsTheUpdateAndKeepsTheDownload()
+        {
+            // The program folder has no "sub" folder, so the unpacked file cannot be moved there.
+            var folder = ServeVersion("9.9.9.9", Zip("sub/readme.txt", "new version"));
+
+            Assert.False((bool)InFolder(folder, "Execute"));
+
+            Assert.True(File.Exists(Path.Combine(folder, "Update", "DL-1", "sub", "readme.txt")));
+            Assert.False(File.Exists(Path.Combine(folder, "started.txt")));
         }
 
         [Fact]

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading.Tasks;
 using AdviceManagement.Helpers;
 using AdviceManagement.Models;
 using XMLConfig;
@@ -120,6 +122,19 @@ namespace LanroVio.Tests
             reports = _data.CreateTopTable();
             Assert.Equal(8, reports[0].OperationTime);
             Assert.Single(_data.SelectTops());
+        }
+
+        [Fact]
+        public void UpdateDBWaitsWhileAnotherCallHoldsTheSharedContext()
+        {
+            var lockObject = typeof(DataAccessLayer).GetField("lockObject", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(_data);
+            Task save;
+            lock (lockObject)
+            {
+                save = Task.Run(() => _data.UpdateDB());
+                Assert.False(save.Wait(300));
+            }
+            Assert.True(save.Wait(10000));
         }
     }
 }

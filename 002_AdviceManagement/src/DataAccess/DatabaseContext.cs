@@ -31,11 +31,10 @@ namespace AdviceManagement.DataAccess
         public DbSet<Top> Tops { get; set; }
 
         /// <summary>
-        /// Passing false leaves the connection owned by the caller rather than disposed by the
-        /// context.
+        /// Passing true lets the context dispose the connection it was given.
         /// </summary>
         public DatabaseContext()
-            : base(GetConnection(), false)
+            : base(GetConnection(), true)
         {
 
         }

@@ -506,9 +506,8 @@ namespace AdviceManagement.Helpers
         }
 
         /// <summary>
-        /// Change tracking is switched off only while the removals are queued. If SaveChanges
-        /// throws, it is never turned back on for this shared context. The entities must belong to
-        /// this context, as the ones from SelectRecOperations do.
+        /// Change tracking is switched off only while the removals are queued and saved. The
+        /// entities must belong to this context, as the ones from SelectRecOperations do.
         /// </summary>
         public void DeleteRecOperations(List<RecOperation> operations)
         {
@@ -520,13 +519,18 @@ namespace AdviceManagement.Helpers
             lock (lockObject)
             {
                 _context.Configuration.AutoDetectChangesEnabled = false;
-
-                foreach (var operation in operations)
+                try
                 {
-                    _context.RecOperations.Remove(operation);
+                    foreach (var operation in operations)
+                    {
+                        _context.RecOperations.Remove(operation);
+                    }
+                    _context.SaveChanges();
                 }
-                _context.SaveChanges();
-                _context.Configuration.AutoDetectChangesEnabled = true;
+                finally
+                {
+                    _context.Configuration.AutoDetectChangesEnabled = true;
+                }
 
             }
         }
@@ -956,12 +960,12 @@ namespace AdviceManagement.Helpers
         }
 
 
-        /// <summary>
-        /// This save runs without the lock, unlike the other methods.
-        /// </summary>
         public void UpdateDB()
         {
-            _context.SaveChanges();
+            lock (lockObject)
+            {
+                _context.SaveChanges();
+            }
         }
     }
 }

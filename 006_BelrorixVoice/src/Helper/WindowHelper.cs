@@ -34,7 +34,10 @@ namespace BelrorixVoice.Helper
 
                 // Reading MainModule can throw for processes the caller has no access to, for
                 // example elevated ones; those give an empty path.
-                return Process.GetProcessById((int)processId).MainModule.FileName;
+                using (var process = Process.GetProcessById((int)processId))
+                {
+                    return process.MainModule.FileName;
+                }
             }
             catch (Exception)
             {

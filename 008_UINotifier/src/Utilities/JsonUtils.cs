@@ -65,6 +65,7 @@ namespace UINotifier.Utilities
                 {
                     RegionEndpoint = BucketRegion,
                 };
+                s3Client?.Dispose();
                 s3Client = new AmazonS3Client(AccessKey, SecretKey, s3Config);
 
                 PutObjectRequest request = new PutObjectRequest()

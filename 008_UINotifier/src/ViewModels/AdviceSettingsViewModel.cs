@@ -460,12 +460,12 @@ namespace UINotifier.ViewModels
             try
             {
                 // The fields are set directly rather than through the properties, so loading never
-                // calls ChangeXMLConfig and writes back. Any exception, such as Boolean.Parse on a
-                // bad AdviceEnabled, is swallowed and leaves the fields set up to that point.
+                // calls ChangeXMLConfig and writes back. A bad AdviceEnabled reads as false. Any
+                // exception is swallowed and leaves the fields set up to that point.
                 _config.OpenXMLConfig(Constants.UserConfigXML);
                 if (_config.XMLConfigs.UserSettings.Any())
                 {
-                    _isEnabled = Boolean.Parse(_config.XMLConfigs.UserSettings[0].AdviceEnabled);
+                    Boolean.TryParse(_config.XMLConfigs.UserSettings[0].AdviceEnabled, out _isEnabled);
                     _numberOfTimes = _config.XMLConfigs.UserSettings[0].Count;
                     // A stored show time of 0 is replaced by Constants.NotFadeout, which must
                     // parse as an int.
@@ -610,7 +610,6 @@ namespace UINotifier.ViewModels
             // button collapses.
             UserXMLParser.GetInstance.UpdateXMLConfig("tutorialSettings", "True");
             NotifyPropertyChanged("ConfirmVisibility");
-            _mainWindow = new Window();
             // The main window's DataContext must be a MainViewModel, or the cast below throws.
             _mainWindow = System.Windows.Application.Current.MainWindow;
             ((MainViewModel)_mainWindow.DataContext).NotifyPropertyChanged("IsFirstActivation");
@@ -653,10 +652,11 @@ namespace UINotifier.ViewModels
             {
                 if (a.AdviceNumber != 0)
                 {
-                    // Add throws if two groups resolve to the same advice number. Different key
-                    // and app pairs can map to one number.
-                    _usedShortcutCount.Add(a.AdviceNumber, a.Count);
-                    _operationCount.Add(a.AdviceNumber, a.Count);
+                    // Different key and app pairs can map to one number; their counts are summed.
+                    _usedShortcutCount.TryGetValue(a.AdviceNumber, out int used);
+                    _usedShortcutCount[a.AdviceNumber] = used + a.Count;
+                    _operationCount.TryGetValue(a.AdviceNumber, out int operations);
+                    _operationCount[a.AdviceNumber] = operations + a.Count;
                 }
             }
 

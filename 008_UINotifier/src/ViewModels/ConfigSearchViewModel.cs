@@ -30,7 +30,7 @@ namespace UINotifier.ViewModels
         /// <summary>
         /// The constructor overwrites this with Application.Current.MainWindow.
         /// </summary>
-        private Window _mainWindow = new Window();
+        private Window _mainWindow;
         private MainViewModel _mainViewModel;
         /// <summary>
         /// True while Search rebuilds the lists. ApplicationChanged ignores calls during that time,
@@ -402,8 +402,10 @@ namespace UINotifier.ViewModels
         private void Show(List<AppAdvice> appAdvices)
         {
             // Each call replaces the collection, so earlier results disappear even when the limit
-            // stops the list from being filled.
-            Applications = new ObservableCollection<AppAdvice>();
+            // stops the list from being filled. Items are queued into this collection, so items
+            // still queued for an earlier one do not land in it.
+            var applications = new ObservableCollection<AppAdvice>();
+            Applications = applications;
 
             SearchCount = appAdvices.Count;
 
@@ -491,7 +493,7 @@ namespace UINotifier.ViewModels
                     bool isCheck = allBookmarkAdvice.Exists(a => { return a.AdviceNumber == int.Parse(advice.IdNumber); });
 
                     // 直接リストエリアに表示
-                    Applications.Add(new AppAdvice
+                    applications.Add(new AppAdvice
                     {
                         AppName = ChangeAppName(advice.AppName),
                         AppPath = advice.AppPath,

@@ -24,7 +24,7 @@ namespace UINotifier.ViewModels
     /// </summary>
     public class ReportViewModel : ViewModelBase, IReport
     {
-        private Window _mainWindow = new Window();
+        private Window _mainWindow;
         private MainViewModel _mainViewModel;
         private static readonly IAppAuthentication _auth = AppAuthentication.GetInstance;
         private static readonly ILitLogger _logger = LitLogger.GetInstance;
@@ -449,8 +449,10 @@ namespace UINotifier.ViewModels
         private void MappLitAdviceToReport()
         {
             // A new collection is assigned, not cleared, so bindings are notified through the
-            // Reports setter.
-            Reports = new ObservableCollection<Report>();
+            // Reports setter. Rows are queued into this collection, so rows still queued for an
+            // earlier one do not land in it.
+            var reports = new ObservableCollection<Report>();
+            Reports = reports;
 
             // This early return also keeps Max below from running on an empty list, where it would
             // throw.
@@ -493,9 +495,9 @@ namespace UINotifier.ViewModels
                 Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             string operationTimeText = string.Empty;
-                            if (operationTime.Hours != 0)
+                            if ((int)operationTime.TotalHours != 0)
                             {
-                                operationTimeText += $"{operationTime.Hours}{_hourUnit}{operationTime.Minutes}{_minuteUnit}{operationTime.Seconds}{_secondUnit}";
+                                operationTimeText += $"{(int)operationTime.TotalHours}{_hourUnit}{operationTime.Minutes}{_minuteUnit}{operationTime.Seconds}{_secondUnit}";
                             }
                             else if (operationTime.Minutes != 0)
                             {
@@ -506,7 +508,7 @@ namespace UINotifier.ViewModels
                                 operationTimeText += $"{operationTime.Seconds}{_secondUnit}";
                             }
 
-                            Reports.Add(new Report()
+                            reports.Add(new Report()
                             {
                                 Operation = advice.Message,
                                 OperationTime = (int)advice.OperationTime,

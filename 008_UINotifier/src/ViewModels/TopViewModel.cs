@@ -254,14 +254,14 @@ namespace UINotifier.ViewModels
                 _gaugeVal3 = 0;
             }
 
-            // This formats a non-negative number of seconds, so 125 gives "-02分05秒". PadLeft only
-            // pads, so 100 minutes or more shows three digits. A month with no data passes 0 and
-            // shows "-00分00秒".
+            // This formats a number of seconds, so 125 gives "-02分05秒" and -125, a month that took
+            // longer, gives "+02分05秒". PadLeft only pads, so 100 minutes or more shows three
+            // digits. A month with no data passes 0 and shows "-00分00秒".
             Func<int, string> ConvTime = (reductionTime) =>
             {
-                int min = reductionTime / 60;
-                int sec = reductionTime % 60;
-                return $"-{min.ToString().PadLeft(2, '0')}分{sec.ToString().PadLeft(2, '0')}秒";
+                int min = Math.Abs(reductionTime) / 60;
+                int sec = Math.Abs(reductionTime) % 60;
+                return $"{(reductionTime < 0 ? "+" : "-")}{min.ToString().PadLeft(2, '0')}分{sec.ToString().PadLeft(2, '0')}秒";
             };
 
             _reductionTime1 = ConvTime(diff1);
