@@ -12,7 +12,7 @@ namespace FenveVex {
                 Console.WriteLine("LanroVioが起動中です。");
                 Console.WriteLine("");
                 Console.WriteLine("終了するには何かキーを入力してください");
-                ConsoleKey t = Console.ReadKey(false).Key;
+                Console.ReadKey(false);
                 return;
             }
 
@@ -32,10 +32,10 @@ namespace FenveVex {
                     Console.WriteLine("[" + destDir + "]");
                     Console.WriteLine("");
                     Console.WriteLine("エラー内容");
-                    Console.WriteLine(e.Message+ "");
+                    Console.WriteLine(e.Message);
                     Console.WriteLine("");
                     Console.WriteLine("終了するには何かキーを入力してください");
-                    ConsoleKey t = Console.ReadKey(false).Key;
+                    Console.ReadKey(false);
                     return;
                 }
             }
