@@ -80,7 +80,7 @@ namespace BelrorixVoice
             this.ReadConfig();
 
             //コマンドの選択肢を作成
-            var obj = Task.Run(async () =>
+            Task.Run(async () =>
             {
                 try
                 {
@@ -203,7 +203,7 @@ namespace BelrorixVoice
 
                     // Keys are sent on a pool thread so the recognition event returns without
                     // waiting; the 50 ms pauses would otherwise hold up the engine's callback.
-                    var task = Task.Run(() =>
+                    Task.Run(() =>
                     {
                         Func<string, bool> LocSendKeys = delegate (string key)
                         {
@@ -306,7 +306,7 @@ namespace BelrorixVoice
         {
             if (!this.IsInitEngine) return;
 
-            var obj = System.Threading.Tasks.Task.Run(async () =>
+            System.Threading.Tasks.Task.Run(async () =>
             {
                 try
                 {
