@@ -10,7 +10,7 @@ namespace Logger
     public sealed class LitLogger : ILitLogger
     {
         private static readonly log4net.ILog _fLogger = log4net.LogManager.GetLogger("FileLogger");
-        private static readonly log4net.ILog _dLogger = log4net.LogManager.GetLogger("DictionLogger");
+        private static readonly log4net.ILog _dictionaryLogger = log4net.LogManager.GetLogger("DictionLogger");
         private static readonly log4net.ILog _myLogger = log4net.LogManager.GetLogger("MyListLogger");
         private static readonly log4net.ILog _debugLogger = log4net.LogManager.GetLogger("DebugLogger");
 		private static readonly log4net.ILog _voiceLogger = log4net.LogManager.GetLogger("VoiceLogger");
@@ -49,7 +49,7 @@ namespace Logger
             }
             // Text fields are quoted but embedded quotes are not escaped, so a value containing a
             // quote breaks the comma-separated line.
-            _dLogger.Info($"{log.AppName}, {log.AppVersion}, \"{log.MouseKeyboardAction}\", \"{log.RunComponent}\", \"{log.CombinationAdv}\", \"{log.OperationName}\"");
+            _dictionaryLogger.Info($"{log.AppName}, {log.AppVersion}, \"{log.MouseKeyboardAction}\", \"{log.RunComponent}\", \"{log.CombinationAdv}\", \"{log.OperationName}\"");
         }
 
         public void AddToLogFile(FileLog log)
