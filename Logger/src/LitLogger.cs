@@ -11,7 +11,7 @@ namespace Logger
     {
         private static readonly log4net.ILog _fLogger = log4net.LogManager.GetLogger("FileLogger");
         private static readonly log4net.ILog _dictionaryLogger = log4net.LogManager.GetLogger("DictionLogger");
-        private static readonly log4net.ILog _myLogger = log4net.LogManager.GetLogger("MyListLogger");
+        private static readonly log4net.ILog _myListLogger = log4net.LogManager.GetLogger("MyListLogger");
         private static readonly log4net.ILog _debugLogger = log4net.LogManager.GetLogger("DebugLogger");
 		private static readonly log4net.ILog _voiceLogger = log4net.LogManager.GetLogger("VoiceLogger");
 		/// <summary>
@@ -80,7 +80,7 @@ namespace Logger
 
         public void AddToMyListFile(MyListFile myList)
         {
-            _myLogger.Info($"\"{myList.Operation}\", \"{myList.Shortcut}\"");
+            _myListLogger.Info($"\"{myList.Operation}\", \"{myList.Shortcut}\"");
         }
 
         public void AddToDebugLogFile(string message)
