@@ -767,7 +767,6 @@ namespace LanroVio
                 try
                 {
                     filePath = file.Substring(DLPath.Length + 1);
-                    var ext = Path.GetExtension(filePath);
                     if (File.Exists(filePath))
                     {
                         File.Delete(filePath + ".old");
