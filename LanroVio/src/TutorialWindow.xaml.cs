@@ -173,7 +173,6 @@ namespace LanroVio
                 try
                 {
                     BitmapImage bitmap = new BitmapImage(); 
-                    bitmap = new BitmapImage();
                     bitmap.BeginInit(); 
                     bitmap.UriSource = new Uri("pack://application:,,,/Resources/Tutorial/" + (i + 1).ToString() + ".png");
                     bitmap.EndInit(); 
