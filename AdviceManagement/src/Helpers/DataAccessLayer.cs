@@ -562,17 +562,17 @@ namespace AdviceManagement.Helpers
 
             lock (lockObject)
             {
-                var tmp = _context.RecOperations.Where(a => a.Action == strAction
+                var matchedOperations = _context.RecOperations.Where(a => a.Action == strAction
                                                       && input.Contains(a.KeyInput)
                                                       && a.WinHandle == hwnd
                                                       && baseTmpDT > a.CreatedDate
                                                       && a.CreatedDate >= limitDT).ToList();
 
-                if (tmp.Count > 0)
+                if (matchedOperations.Count > 0)
                 {
                     // The first row is taken with no ordering, so if several match, which one
                     // moves baseDT is not fixed.
-                    baseDT = (DateTime)tmp[0].CreatedDate;
+                    baseDT = (DateTime)matchedOperations[0].CreatedDate;
                     result = true;
                 }
             }
