@@ -858,9 +858,9 @@ namespace AdviceManagement.Helpers
                 int operationTime = 0;
                 //対象ショートカットがパターン1
                 var advExists = advs.Find(adv => adv.Number == operation.AdviceNumber);
-                var existsStrangeAdv = (advExists != null);
-                var existsNormalAdv = !existsStrangeAdv;
-                if (existsStrangeAdv)
+                var existsTargetAdv = (advExists != null);
+                var existsNormalAdv = !existsTargetAdv;
+                if (existsTargetAdv)
                 {
                     if (!funcInvalidTimeFlag(advExists.AppName, advExists.Number))
                     {
