@@ -446,8 +446,7 @@ namespace AdviceManagement.Helpers
                 Advice adv = find.Count() > 0 ? find.First() : null;
                 if (adv != null)
                 {
-                    var count = adv.Count + 1;
-                    adv.Count = count;
+                    adv.Count = adv.Count + 1;
                     adv.Message = advice.Message;
                     adv.Shortcut = advice.Shortcut;
                     adv.AppPath = advice.AppPath;
