@@ -97,7 +97,7 @@ namespace AdviceManagement
                     }
 
                     // Count starts at 1 here while the LitAdvice keeps the configured count.
-                    var a = new Advice()
+                    var advice = new Advice()
                     {
                         Number = _litAdvice.Number,
                         Count = 1,
@@ -112,7 +112,7 @@ namespace AdviceManagement
                     };
 
                     _dataAccess.AddToRecAdvice(_litAdvice);
-                    _dataAccess.AddToAdvice(a);
+                    _dataAccess.AddToAdvice(advice);
                 }
             });
         }
