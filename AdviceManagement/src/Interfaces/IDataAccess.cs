@@ -69,7 +69,7 @@ namespace AdviceManagement.Interfaces
 
         List<DashboardReport> CreateTopTable();
 
-        void AddToTop(Top key);
+        void AddToTop(Top top);
 
         List<Top> SelectTops();
 
