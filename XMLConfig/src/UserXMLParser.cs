@@ -29,14 +29,14 @@ namespace XMLConfig
         /// Created once when the type is first used; every caller shares this one instance and its
         /// loaded state.
         /// </summary>
-        private static readonly UserXMLParser _isntance = new UserXMLParser();
+        private static readonly UserXMLParser _instance = new UserXMLParser();
 
         /// <summary>
         /// インスタンスを取得
         /// </summary>
         public static UserXMLParser GetInstance
         {
-            get { return _isntance; }
+            get { return _instance; }
         }
 
         /// <summary>

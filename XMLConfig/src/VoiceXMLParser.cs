@@ -31,14 +31,14 @@ namespace XMLConfig
         /// Created once when the type is first used; every caller shares this one instance and its
         /// loaded state.
         /// </summary>
-        private static readonly VoiceXMLParser _isntance = new VoiceXMLParser();
+        private static readonly VoiceXMLParser _instance = new VoiceXMLParser();
 
         /// <summary>
         /// インスタンスを取得
         /// </summary>
         public static VoiceXMLParser GetInstance
         {
-            get { return _isntance; }
+            get { return _instance; }
         }
 
         /// <summary>

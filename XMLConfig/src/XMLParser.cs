@@ -31,14 +31,14 @@ namespace XMLConfig
         /// Created once when the type is first used; every caller shares this one instance and its
         /// loaded state.
         /// </summary>
-        private static readonly XMLParser _isntance = new XMLParser();
+        private static readonly XMLParser _instance = new XMLParser();
 
         /// <summary>
         /// インスタンスを取得
         /// </summary>
         public static XMLParser GetInstance
         {
-            get { return _isntance;}
+            get { return _instance;}
         }
     
         /// <summary>
