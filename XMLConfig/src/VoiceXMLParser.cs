@@ -89,7 +89,7 @@ namespace XMLConfig
             XMLDecrypt.SetStreamReader(configFile, ref reader);
 
             _config = Deserialize(ref reader);
-            _config = MapValidTriggers(_config);
+            _config = MapValidVoiceCommands(_config);
         }
 
         /// <summary>
@@ -122,7 +122,7 @@ namespace XMLConfig
         /// </summary>
         /// <param name="xml">コンフィグ変数（すべて）</param>
         /// <returns>コンフィグ変数（使用可能なデータのみ）</returns>
-        private XMLDoc MapValidTriggers(XMLDoc xml)
+        private XMLDoc MapValidVoiceCommands(XMLDoc xml)
         {
             // If any part below throws, the whole result is this empty XMLDoc, not a partial one.
             var validConfig = new XMLDoc();
