@@ -127,7 +127,7 @@ namespace XMLConfig
             // If any part below throws, the whole result is this empty XMLDoc, not a partial one.
             var validConfig = new XMLDoc();
             var apps = new List<XMLApp>();
-            var ttrs = new List<XMLVoiceCommand>();
+            var enabledCommands = new List<XMLVoiceCommand>();
             try
             {
                 var sw = new Stopwatch();
@@ -137,23 +137,23 @@ namespace XMLConfig
                 for (int i = 0; i < xml.Applications.Count; i++)
                 {
                     // アプリ配下の有効な音声コマンドを対象とする
-                    ttrs = new List<XMLVoiceCommand>();
+                    enabledCommands = new List<XMLVoiceCommand>();
                     for (int j = 0; j < xml.Applications[i].VoiceCommands.Count; j++)
                     {
                         // 有効化フラグチェック
                         if (int.Parse(xml.Applications[i].VoiceCommands[j].Enabled) == 1)
                         {
                             // 有効化フラグがONならば採用
-                            ttrs.Add(xml.Applications[i].VoiceCommands[j]);
+                            enabledCommands.Add(xml.Applications[i].VoiceCommands[j]);
                         }
                     }
 
                     // Applications with no enabled command are left out entirely.
-                    if (ttrs.Any())
+                    if (enabledCommands.Any())
                     {
                         // Only Name and the commands are copied; TriggerNames and Version are not
                         // carried over.
-                        apps.Add(new XMLApp { VoiceCommands = ttrs, Name = xml.Applications[i].Name});
+                        apps.Add(new XMLApp { VoiceCommands = enabledCommands, Name = xml.Applications[i].Name});
                     }
                 }
 
