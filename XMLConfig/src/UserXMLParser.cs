@@ -147,13 +147,13 @@ namespace XMLConfig
                 // The file is reloaded before each edit, so changes made on disk since the last
                 // read are kept and the cached _config is not used.
                 _xmlDoc.Load(_fileName);
-                var usDoc = _xmlDoc.SelectNodes("/Configuration/UserSetting");
+                var userSettingNodes = _xmlDoc.SelectNodes("/Configuration/UserSetting");
 
-                for (int i = 0; i < usDoc.Count; i++)
+                for (int i = 0; i < userSettingNodes.Count; i++)
                 {
                     // The attribute named keyName is set on every UserSetting element, or added
                     // where it is missing.
-                    var US = usDoc[i].Attributes[keyName];
+                    var US = userSettingNodes[i].Attributes[keyName];
                     if(US != null)
                     {
                         US.Value = value;
@@ -162,7 +162,7 @@ namespace XMLConfig
                     {
                         var US2 = _xmlDoc.CreateAttribute(keyName);
                         US2.Value = value;
-                        usDoc[i].Attributes.Append(US2);
+                        userSettingNodes[i].Attributes.Append(US2);
                     }
                 }
 
