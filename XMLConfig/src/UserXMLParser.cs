@@ -153,10 +153,10 @@ namespace XMLConfig
                 {
                     // The attribute named keyName is set on every UserSetting element, or added
                     // where it is missing.
-                    var US = userSettingNodes[i].Attributes[keyName];
-                    if(US != null)
+                    var attribute = userSettingNodes[i].Attributes[keyName];
+                    if(attribute != null)
                     {
-                        US.Value = value;
+                        attribute.Value = value;
                     }
                     else
                     {
