@@ -160,9 +160,9 @@ namespace XMLConfig
                     }
                     else
                     {
-                        var US2 = _xmlDoc.CreateAttribute(keyName);
-                        US2.Value = value;
-                        userSettingNodes[i].Attributes.Append(US2);
+                        var newAttribute = _xmlDoc.CreateAttribute(keyName);
+                        newAttribute.Value = value;
+                        userSettingNodes[i].Attributes.Append(newAttribute);
                     }
                 }
 
