@@ -77,15 +77,15 @@ namespace XMLConfig
         /// <summary>
         /// コンフィグファイルをクラスに変換
         /// </summary>
-        /// <param name="xml">コンフィグファイル</param>
+        /// <param name="configFile">コンフィグファイル</param>
         /// <returns>コンフィグ変数</returns>
-        private XMLDoc Deserialize(string xml)
+        private XMLDoc Deserialize(string configFile)
         {
             var config = new XMLDoc();
             try
             {
                 var serializer = new XmlSerializer(typeof(XMLDoc));
-                using (StreamReader reader = File.OpenText(xml))
+                using (StreamReader reader = File.OpenText(configFile))
                 {
                     config = (XMLDoc)serializer.Deserialize(reader);
                 }
