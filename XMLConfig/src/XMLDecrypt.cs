@@ -50,11 +50,11 @@ namespace XMLConfig
                 RijndaelCipher.Key = Encoding.UTF8.GetBytes(key);
 
                 //復号化の準備をする↓
-                ICryptoTransform encryptor = RijndaelCipher.CreateDecryptor(RijndaelCipher.Key, RijndaelCipher.IV);
+                ICryptoTransform decryptor = RijndaelCipher.CreateDecryptor(RijndaelCipher.Key, RijndaelCipher.IV);
 
                 // The stream is decrypted lazily as the reader is consumed, so a bad key or
                 // padding error appears during deserialization, not here.
-                CryptoStream cse = new CryptoStream(new MemoryStream(Convert.FromBase64String(cipher)), encryptor, CryptoStreamMode.Read);
+                CryptoStream cse = new CryptoStream(new MemoryStream(Convert.FromBase64String(cipher)), decryptor, CryptoStreamMode.Read);
                 // The caller owns the returned reader and must close it.
                 sr = new StreamReader(cse);
             }          
