@@ -54,9 +54,9 @@ namespace XMLConfig
 
                 // The stream is decrypted lazily as the reader is consumed, so a bad key or
                 // padding error appears during deserialization, not here.
-                CryptoStream cse = new CryptoStream(new MemoryStream(Convert.FromBase64String(cipher)), decryptor, CryptoStreamMode.Read);
+                CryptoStream cryptoStream = new CryptoStream(new MemoryStream(Convert.FromBase64String(cipher)), decryptor, CryptoStreamMode.Read);
                 // The caller owns the returned reader and must close it.
-                sr = new StreamReader(cse);
+                sr = new StreamReader(cryptoStream);
             }          
         }
     }
