@@ -17,7 +17,7 @@ namespace UINotifier.Helper
                 NativeMethods.SetProcessDPIAware();
                 var hdc = NativeMethods.GetWindowDC(IntPtr.Zero);
                 var readDpiX = NativeMethods.GetDeviceCaps(hdc, NativeMethods.LOGPIXELSX);
-                var dpiY = NativeMethods.GetDeviceCaps(hdc, NativeMethods.LOGPIXELSY);
+                NativeMethods.GetDeviceCaps(hdc, NativeMethods.LOGPIXELSY);
                 NativeMethods.ReleaseDC(IntPtr.Zero, hdc);
                 // Assigned only after the device context is released, so a failure keeps the
                 // fallback.
