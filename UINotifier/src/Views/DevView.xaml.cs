@@ -219,7 +219,7 @@ namespace UINotifier.Views
         {
             var view = new PackIconKindListView();
             //show the dialog
-            var result = await MaterialDesignThemes.Wpf.DialogHost.Show(view, "RootDialog");
+            await MaterialDesignThemes.Wpf.DialogHost.Show(view, "RootDialog");
         }
     }
 }
