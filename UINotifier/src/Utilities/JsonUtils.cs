@@ -50,7 +50,7 @@ namespace UINotifier.Utilities
         public static bool S3Upload(JsonS3Data s3data)
         {
             bool bRes = false;
-            string j = ToJson(s3data);
+            string json = ToJson(s3data);
             // report_date is parsed with the current culture, and a parse failure throws here,
             // before the try, so it reaches the caller.
             string filename = s3data.user + "_" + DateTime.Parse(s3data.report_date).ToString("yyyyMMdd") + ".json";
@@ -59,7 +59,7 @@ namespace UINotifier.Utilities
             {
                 // The file is written to the working directory and read back through the relative
                 // path in FilePath, so both must resolve to the same folder.
-                File.WriteAllText(filename, j);
+                File.WriteAllText(filename, json);
 
                 var s3Config = new AmazonS3Config()
                 {
