@@ -139,16 +139,16 @@ namespace UINotifier.ViewModels
         {
             get
             {
-                bool b = false;
+                bool isTutorialDone = false;
                 // The user config file is reopened on every read. A missing TutorialSettings
                 // counts as false, and text other than True or False makes Boolean.Parse throw.
                 _config.OpenXMLConfig(Constants.UserConfigXML);
                 if (_config.XMLConfigs.UserSettings.Any() && _config.XMLConfigs.UserSettings[0].TutorialSettings !=
                     null)
-                    b = Boolean.Parse(_config.XMLConfigs.UserSettings[0].TutorialSettings);
+                    isTutorialDone = Boolean.Parse(_config.XMLConfigs.UserSettings[0].TutorialSettings);
                 // True means the confirm step has not been done, which keeps ConfirmVisibility
                 // visible.
-                return !b;
+                return !isTutorialDone;
             }
         }
 
