@@ -381,12 +381,12 @@ namespace UINotifier.ViewModels
         /// <summary>
         /// レポートウィンドウソートを選択
         /// </summary>
-        /// <param name="period">押されたソートボタン</param>
-        private void ClickSort(object period)
+        /// <param name="sortButton">押されたソートボタン</param>
+        private void ClickSort(object sortButton)
         {
             // Each press cycles the pressed axis: ascending goes to descending, descending goes to
             // ascending, and none goes to descending. The other axis is reset by the setters.
-            switch (period as string)
+            switch (sortButton as string)
             {
                 case "BtnCountSortAsc":
                     BtnCountSortDescVisibility = Visibility.Visible.ToString();
