@@ -339,11 +339,11 @@ namespace UINotifier.ViewModels
                     {
                         // When several records share a date, Find plots only the first of them,
                         // while GaugeSetting sums them all.
-                        DashboardReport tmp = barChart.Find(r => r.OperationDate.Date.Equals(chkDate.Date));
+                        DashboardReport dayReport = barChart.Find(r => r.OperationDate.Date.Equals(chkDate.Date));
 
-                        if (tmp != null)
+                        if (dayReport != null)
                         {
-                            values.Add(tmp.ImpOperationTime);
+                            values.Add(dayReport.ImpOperationTime);
                         }
                         else
                         {
@@ -352,11 +352,11 @@ namespace UINotifier.ViewModels
                     }
                     else
                     {
-                        DashboardReport tmp = barChart.Find(r => r.OperationDate.Date.Equals(chkDate.Date));
+                        DashboardReport dayReport = barChart.Find(r => r.OperationDate.Date.Equals(chkDate.Date));
 
-                        if (tmp != null)
+                        if (dayReport != null)
                         {
-                            values.Add(tmp.OperationTime);
+                            values.Add(dayReport.OperationTime);
                         }
                         else
                         {
