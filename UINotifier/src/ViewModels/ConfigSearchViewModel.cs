@@ -744,10 +744,10 @@ namespace UINotifier.ViewModels
                 return;
             }
 
-            var select = data as ApplicationInfo;
+            var selectedApp = data as ApplicationInfo;
             // "ALL" keeps every result, and other entries match raw config app names. The filter
             // works on the last search's list and does not search again.
-            var retApps = (from x in _appAdvices where x.AppName == @select.AppName || @select.AppName == "ALL" select x).ToList();
+            var retApps = (from x in _appAdvices where x.AppName == selectedApp.AppName || selectedApp.AppName == "ALL" select x).ToList();
 
             Show(retApps);
         }
