@@ -30,14 +30,14 @@ namespace UINotifier.Views
                     // The name comes from GetNames on the same enum, so this parse always
                     // succeeds.
                     Enum.TryParse(name, out PackIconKind packIconKind);
-                    PackIcon pickIco = new PackIcon();
-                    pickIco.Kind = packIconKind;
-                    pickIco.HorizontalAlignment = HorizontalAlignment.Center;
-                    pickIco.VerticalAlignment = VerticalAlignment.Center;
-                    pickIco.Width = 50;
-                    pickIco.Height = 50;
+                    PackIcon packIcon = new PackIcon();
+                    packIcon.Kind = packIconKind;
+                    packIcon.HorizontalAlignment = HorizontalAlignment.Center;
+                    packIcon.VerticalAlignment = VerticalAlignment.Center;
+                    packIcon.Width = 50;
+                    packIcon.Height = 50;
 
-                    sp.Children.Add(pickIco);
+                    sp.Children.Add(packIcon);
 
 
                     TextBlock textName = new TextBlock { Text = name };
