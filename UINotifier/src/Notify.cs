@@ -211,10 +211,10 @@ namespace UINotifier
             ToolStripMenuItem ToolStripNotificationOff = new ToolStripMenuItem();
             ToolStripNotificationOff.Text = "通知を一時停止する";
 
-            ToolStripMenuItem ToolStripNotificationOso = new ToolStripMenuItem();
-            ToolStripNotificationOso.Text = "通知する";
-            ToolStripNotificationOso.Click += NotificationOffTime1Clear;
-            ToolStripNotificationOff.DropDownItems.Add(ToolStripNotificationOso);
+            ToolStripMenuItem ToolStripNotificationOn = new ToolStripMenuItem();
+            ToolStripNotificationOn.Text = "通知する";
+            ToolStripNotificationOn.Click += NotificationOffTime1Clear;
+            ToolStripNotificationOff.DropDownItems.Add(ToolStripNotificationOn);
 
             ToolStripMenuItem ToolStripNotificationOff1 = new ToolStripMenuItem();
             ToolStripNotificationOff1.Text = "1時間停止";
